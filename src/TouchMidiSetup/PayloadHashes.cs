@@ -7,6 +7,6 @@ namespace TouchMidiSetup {
     /// Hex SHA-256 digests, 64 characters each, keyed by payload name, that shipped files are
     /// checked against.
     /// </summary>
-    public static readonly Dictionary<string,string> Values=new Dictionary<string,string>{{"driver32","b06f8d413cb2d91f107af2dc7325e4ffb87a7f750bed3e8d3f17d799ebc5b478"},{"notice","b96312f922b6607c4ffa49eada51dbd1921709f8f1c9bb044fc56c9d57209a89"},{"driver64","82d1708f4c1292b5b01d69db6c805af1692225de404659c2fd0a8b5685d6a3bb"},{"readme","2ec6a08058798ec8dd0fe5b2c906241bbbfa340154579676d068a04550e0f180"},{"app","37dbc36a2432116348f6833f5f285c40b14061c5d146d871c862cc637987e72a"}};
+    public static readonly Dictionary<string,string> Values=new Dictionary<string,string>{{"driver32","caeb564b52615e764b599078e0f814b31bfde18b663429298596ffab1107e671"},{"notice","3965847d9d7d8eda4b2ea35c8363a06a132df8574f521b345e735913fbaf8317"},{"driver64","5556a11d902017f033c6dd5760b4bf51a100f8df8d8bf1d90ee9a5959de2fbef"},{"readme","4ca949d509379bbb14940174c031e106d6fb4bd43934f452b8ce55f7f36f68cd"},{"app","c59784ddb172679395b0f3b89274629579223a2b135ea08a02ad11304582b7bb"}};
   }
 }
