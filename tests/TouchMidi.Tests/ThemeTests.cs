@@ -72,15 +72,17 @@ public class ThemeTests {
    Raise(c,"OnKeyDown",Key(Keys.Up)); Assert.Equal(0,c.SelectedIndex);
    Raise(c,"OnKeyDown",Key(Keys.Down)); Raise(c,"OnKeyDown",Key(Keys.Down)); Raise(c,"OnKeyDown",Key(Keys.Down));
    Assert.Equal("three",c.SelectedItem); Assert.Equal(3,changes);
-   Raise(c,"OnKeyDown",Key(Keys.F4)); ToolStripDropDown popup=Field<ToolStripDropDown>(c,"popup"); ListBox list=Field<ListBox>(c,"list");
-   Assert.True(popup.Visible); Assert.Equal(3,list.Items.Count); Assert.Equal(2,list.SelectedIndex);
-   list.SelectedIndex=0; Raise(list,"OnKeyDown",Key(Keys.Return)); Assert.Equal(0,c.SelectedIndex); Assert.False(popup.Visible);
-   Raise(c,"OnKeyDown",Key(Keys.Space)); list=Field<ListBox>(c,"list"); Assert.True(Field<ToolStripDropDown>(c,"popup").Visible);
-   Raise(list,"OnKeyDown",Key(Keys.Escape)); Assert.False(Field<ToolStripDropDown>(c,"popup").Visible); Assert.Equal(0,c.SelectedIndex);
-   Raise(c,"OnKeyDown",Key(Keys.Alt|Keys.Down)); list=Field<ListBox>(c,"list"); Assert.True(Field<ToolStripDropDown>(c,"popup").Visible); Assert.Equal(0,c.SelectedIndex);
+   // The popup and its list are rebuilt on every open.
+   Func<bool> open=()=>Field<ToolStripDropDown>(c,"popup").Visible;
+   Raise(c,"OnKeyDown",Key(Keys.F4)); ListBox list=Field<ListBox>(c,"list");
+   Assert.True(open()); Assert.Equal(3,list.Items.Count); Assert.Equal(2,list.SelectedIndex);
+   list.SelectedIndex=0; Raise(list,"OnKeyDown",Key(Keys.Return)); Assert.Equal(0,c.SelectedIndex); Assert.False(open());
+   Raise(c,"OnKeyDown",Key(Keys.Space)); list=Field<ListBox>(c,"list"); Assert.True(open());
+   Raise(list,"OnKeyDown",Key(Keys.Escape)); Assert.False(open()); Assert.Equal(0,c.SelectedIndex);
+   Raise(c,"OnKeyDown",Key(Keys.Alt|Keys.Down)); list=Field<ListBox>(c,"list"); Assert.True(open()); Assert.Equal(0,c.SelectedIndex);
    list.SelectedIndex=1; Raise(list,"OnMouseClick",new MouseEventArgs(MouseButtons.Left,1,5,40,0)); Assert.Equal("two",c.SelectedItem);
-   Raise(c,"OnMouseDown",new MouseEventArgs(MouseButtons.Left,1,5,5,0)); Assert.True(Field<ToolStripDropDown>(c,"popup").Visible);
-   Raise(c,"OnMouseDown",new MouseEventArgs(MouseButtons.Left,1,5,5,0)); Assert.False(Field<ToolStripDropDown>(c,"popup").Visible);
+   Raise(c,"OnMouseDown",new MouseEventArgs(MouseButtons.Left,1,5,5,0)); Assert.True(open());
+   Raise(c,"OnMouseDown",new MouseEventArgs(MouseButtons.Left,1,5,5,0)); Assert.False(open());
    Assert.Equal(5,changes);
   }
  }
