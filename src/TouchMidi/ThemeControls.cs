@@ -97,8 +97,16 @@ namespace TouchMidi {
       /// Clearing always leaves no selection; the event fires only if something was selected.
       /// </summary>
       protected override void ClearItems() { base.ClearItems(); bool change=owner.selected!=-1; owner.selected=-1; owner.Invalidate(); if(change&&owner.SelectedIndexChanged!=null)owner.SelectedIndexChanged(owner,EventArgs.Empty); }
-      protected override void InsertItem(int index,object item) { base.InsertItem(index,item); owner.Invalidate(); }
+      /// <summary>
+      /// An item put at or before the selection moves the selection with its item.
+      /// </summary>
+      protected override void InsertItem(int index,object item) { base.InsertItem(index,item); owner.Invalidate(); if(index<=owner.selected){owner.selected++; if(owner.SelectedIndexChanged!=null)owner.SelectedIndexChanged(owner,EventArgs.Empty);} }
       protected override void SetItem(int index,object item) { base.SetItem(index,item); owner.Invalidate(); }
+      /// <summary>
+      /// Removing the selected item leaves no selection; removing one before it keeps the same item
+      /// selected at its new index.
+      /// </summary>
+      protected override void RemoveItem(int index) { base.RemoveItem(index); int was=owner.selected; if(index==was)owner.selected=-1; else if(index<was)owner.selected--; owner.Invalidate(); if(was!=owner.selected&&owner.SelectedIndexChanged!=null)owner.SelectedIndexChanged(owner,EventArgs.Empty); }
     }
   }
 
@@ -120,9 +128,9 @@ namespace TouchMidi {
     public decimal Value { get { Commit(); return current; } set { decimal v=Math.Max(minimum,Math.Min(maximum,value)); bool changed=current!=v; current=v; RefreshText(); if(changed&&ValueChanged!=null)ValueChanged(this,EventArgs.Empty); } }
     /// <summary>
     /// The control takes no tab stop, so focus lands in the editor. SuppressKeyPress keeps arrows
-    /// from moving the caret.
+    /// from moving the caret; a handled wheel does not reach OnMouseWheel as well.
     /// </summary>
-    public ThemeNumber() { DoubleBuffered=true; BackColor=Theme.Field; ForeColor=Theme.Text; Font=new Font("Segoe UI",10F); Size=new Size(180,38); TabStop=false; editor.BorderStyle=BorderStyle.None; editor.BackColor=Theme.Field; editor.ForeColor=Theme.Text; editor.Font=Font; editor.Text="0"; Controls.Add(editor); editor.Leave+=delegate{Commit();}; editor.KeyDown+=delegate(object sender,KeyEventArgs e){ if(e.KeyCode==Keys.Up||e.KeyCode==Keys.Down){Step(e.KeyCode==Keys.Up?1:-1);e.Handled=e.SuppressKeyPress=true;} if(e.KeyCode==Keys.Return)Commit(); }; editor.MouseWheel+=delegate(object sender,MouseEventArgs e){Step(Math.Sign(e.Delta));}; editor.GotFocus+=delegate{Invalidate();}; editor.LostFocus+=delegate{Invalidate();}; }
+    public ThemeNumber() { DoubleBuffered=true; BackColor=Theme.Field; ForeColor=Theme.Text; Font=new Font("Segoe UI",10F); Size=new Size(180,38); TabStop=false; editor.BorderStyle=BorderStyle.None; editor.BackColor=Theme.Field; editor.ForeColor=Theme.Text; editor.Font=Font; editor.Text="0"; Controls.Add(editor); editor.Leave+=delegate{Commit();}; editor.KeyDown+=delegate(object sender,KeyEventArgs e){ if(e.KeyCode==Keys.Up||e.KeyCode==Keys.Down){Step(e.KeyCode==Keys.Up?1:-1);e.Handled=e.SuppressKeyPress=true;} if(e.KeyCode==Keys.Return)Commit(); }; editor.MouseWheel+=delegate(object sender,MouseEventArgs e){Step(Math.Sign(e.Delta));HandledMouseEventArgs h=e as HandledMouseEventArgs;if(h!=null)h.Handled=true;}; editor.GotFocus+=delegate{Invalidate();}; editor.LostFocus+=delegate{Invalidate();}; }
     /// <summary>
     /// Invariant culture is tried first, then the user's: "1.5" parses either way, "1,5" only where
     /// comma is the decimal sign. With 2 places, 3.456 becomes 3.46; unparsable text reverts to the

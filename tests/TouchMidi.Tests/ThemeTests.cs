@@ -98,6 +98,9 @@ public class ThemeTests {
    c.SelectedItem="b"; c.SelectedIndex=1; Assert.Equal(1,changes);
    c.SelectedItem="missing"; Assert.Equal(-1,c.SelectedIndex); Assert.Null(c.SelectedItem); Assert.Equal(2,changes);
    c.SelectedIndex=0; c.Items.Clear(); Assert.Equal(-1,c.SelectedIndex); Assert.Equal(4,changes);
+   // Removing or inserting items keeps the selection on its item, or clears it with the item.
+   c.Items.AddRange(new object[]{"a","b","c"}); c.SelectedIndex=2; c.Items.RemoveAt(0); Assert.Equal("c",c.SelectedItem);
+   c.Items.Insert(0,"z"); Assert.Equal("c",c.SelectedItem); c.Items.Remove("c"); Assert.Equal(-1,c.SelectedIndex); Assert.Equal(8,changes);
   }
  }
 
@@ -112,11 +115,14 @@ public class ThemeTests {
    editor.Text="42"; Raise(editor,"OnLeave",EventArgs.Empty); Assert.Equal(10M,n.Value); Assert.Equal("10.00",editor.Text);
    Raise(editor,"OnKeyDown",Key(Keys.Down)); Assert.Equal(9.5M,n.Value);
    Raise(n,"OnMouseWheel",new MouseEventArgs(MouseButtons.None,0,5,5,-120)); Assert.Equal(9M,n.Value);
+   // Windows hands the editor's wheel on to the control unless the editor marks it handled.
+   HandledMouseEventArgs wheel=new HandledMouseEventArgs(MouseButtons.None,0,5,5,120); Raise(editor,"OnMouseWheel",wheel); Assert.True(wheel.Handled); Assert.Equal(9.5M,n.Value);
+   Raise(editor,"OnMouseWheel",new MouseEventArgs(MouseButtons.None,0,5,5,-120)); Assert.Equal(9M,n.Value);
    Raise(n,"OnMouseDown",new MouseEventArgs(MouseButtons.Left,1,n.Width-10,5,0)); Assert.Equal(9.5M,n.Value);
    Raise(n,"OnMouseDown",new MouseEventArgs(MouseButtons.Left,1,n.Width-10,n.Height-5,0)); Assert.Equal(9M,n.Value);
    // A step starts from the typed number.
    editor.Text="2"; Raise(editor,"OnKeyDown",Key(Keys.Up)); Assert.Equal(2.5M,n.Value);
-   Assert.Equal(8,changes);
+   Assert.Equal(10,changes);
   }
  }
 
