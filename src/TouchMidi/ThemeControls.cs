@@ -100,13 +100,13 @@ namespace TouchMidi {
       /// <summary>
       /// An item put at or before the selection moves the selection with its item.
       /// </summary>
-      protected override void InsertItem(int index,object item) { base.InsertItem(index,item); owner.Invalidate(); if(index<=owner.selected){owner.selected++; if(owner.SelectedIndexChanged!=null)owner.SelectedIndexChanged(owner,EventArgs.Empty);} }
+      protected override void InsertItem(int index,object item) { base.InsertItem(index,item); owner.Invalidate(); if(index<=owner.selected)owner.SelectedIndex=owner.selected+1; }
       protected override void SetItem(int index,object item) { base.SetItem(index,item); owner.Invalidate(); }
       /// <summary>
       /// Removing the selected item leaves no selection; removing one before it keeps the same item
       /// selected at its new index.
       /// </summary>
-      protected override void RemoveItem(int index) { base.RemoveItem(index); int was=owner.selected; if(index==was)owner.selected=-1; else if(index<was)owner.selected--; owner.Invalidate(); if(was!=owner.selected&&owner.SelectedIndexChanged!=null)owner.SelectedIndexChanged(owner,EventArgs.Empty); }
+      protected override void RemoveItem(int index) { base.RemoveItem(index); owner.Invalidate(); int was=owner.selected; owner.SelectedIndex=index==was?-1:index<was?was-1:was; }
     }
   }
 
