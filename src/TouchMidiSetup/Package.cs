@@ -76,7 +76,7 @@ static class Package {
     if(p.Id==Process.GetCurrentProcess().Id) continue;
     string name=p.ProcessName;
     if(name.StartsWith("Touch-MIDI-Internal-Test",StringComparison.OrdinalIgnoreCase)||
-     name=="Torvolia Touch Pad"||name=="Touch-MIDI"||name=="Touch MIDI"||name=="Torvolia Touch Pad") return true;
+     name=="Torvolia Touch Pad"||name=="Touch-MIDI"||name=="Touch MIDI") return true;
    } catch(InvalidOperationException) {}
   }
   return false;
