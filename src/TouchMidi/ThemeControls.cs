@@ -134,7 +134,7 @@ namespace TouchMidi {
     /// comma is the decimal sign. With 2 places, 3.456 becomes 3.46; unparsable text reverts to the
     /// current value.
     /// </summary>
-    void Commit() { if(updating)return; decimal parsed; if(decimal.TryParse(editor.Text,NumberStyles.Float,CultureInfo.InvariantCulture,out parsed)||decimal.TryParse(editor.Text,NumberStyles.Float,CultureInfo.CurrentCulture,out parsed)) { parsed=Math.Round(parsed,places); Value=parsed; } else RefreshText(); }
+    void Commit() { if(updating)return; decimal parsed; if(decimal.TryParse(editor.Text,NumberStyles.Float,CultureInfo.InvariantCulture,out parsed)||decimal.TryParse(editor.Text,NumberStyles.Float,CultureInfo.CurrentCulture,out parsed)) Value=Math.Round(parsed,places); else RefreshText(); }
     /// <summary>
     /// The flag stops Commit from running while the text is rewritten. Output is always invariant,
     /// e.g. 3.5 with 2 places shows "3.50".
